@@ -730,9 +730,7 @@ namespace groupvpn
             Application.Current.MainWindow.Close();
             if (Application.Current.MainWindow == null)
             {
-                // Unlike closelbl_MouseDown, this always calls the RAS stop, whatever the current
-                // strategy is.
-                NCMgr.StopConnection();
+                this.StopConnection();
                 if (this._timer != null)
                 {
                     this._timer.Change(Timeout.Infinite, Timeout.Infinite);
