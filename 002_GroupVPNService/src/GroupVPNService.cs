@@ -19,6 +19,9 @@ namespace GroupVPNService
         /// OpenVPNプロセス
         Process _ovpnProcess = null;
 
+        /// 起動タスク
+        Task _startTask = null;
+
         /// 本体実行ファイルパス
         public static string EXE_PATH;
 
@@ -63,6 +66,7 @@ namespace GroupVPNService
                         config_dir = (string)regKey32.GetValue("config_dir");
                         config_ext = (string)regKey32.GetValue("config_ext");
                         log_dir = (string)regKey32.GetValue("log_dir");
+                        regKey32.Dispose();
                     }
 
                     DirectoryInfo di = new DirectoryInfo(config_dir);
@@ -86,14 +90,22 @@ namespace GroupVPNService
                         //プロセス起動        
                         _ovpnProcess = Process.Start(psi);
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        EventLog.WriteEntry(e.Message, EventLogEntryType.Error);
                     }
                     return;
                 });
+                // A failure before the launch, such as missing settings or no config file, also
+                // goes to the service's event log. Stop waits for this before it ends the client.
+                _startTask = task.ContinueWith(t =>
+                {
+                    if (t.IsFaulted)
+                        EventLog.WriteEntry(t.Exception.InnerException.Message, EventLogEntryType.Error);
+                });
 
                 if (isDebug)
-                    task.Wait();
+                    _startTask.Wait();
             }
             catch (Exception)
             {
@@ -127,7 +139,9 @@ namespace GroupVPNService
             {
                 // When no client was started the field is null, and the exception is swallowed so
                 // stop still completes.
+                _startTask?.Wait();
                 _ovpnProcess.Kill();
+                _ovpnProcess.Dispose();
                 _ovpnProcess = null;
             }
             catch (Exception)
@@ -145,8 +159,8 @@ namespace GroupVPNService
                 {
                     foreach (ManagementObject mo in mc.GetInstances())
                     {
-                        // Only Ethernet 802.3 adapters (AdapterTypeId 0) are considered. Skipped
-                        // objects are disposed at once.
+                        // Only Ethernet 802.3 adapters (AdapterTypeId 0) are considered. Each
+                        // object is disposed once it has been looked at.
                         if (mo["AdapterTypeId"] == null || mo["AdapterTypeId"].ToString() != "0")
                         {
                             mo.Dispose();
@@ -159,10 +173,12 @@ namespace GroupVPNService
                             var idx = mo["InterfaceIndex"].ToString();
                             // Address and DNS both return to DHCP, keyed by InterfaceIndex, which
                             // netsh accepts in place of a name.
-                            Process.Start("netsh", "interface ip set address " + idx + " source=dhcp");
-                            Process.Start("netsh", "interface ip set dns " + idx + " source=dhcp");
+                            Process.Start("netsh", "interface ip set address " + idx + " source=dhcp")?.Dispose();
+                            Process.Start("netsh", "interface ip set dns " + idx + " source=dhcp")?.Dispose();
+                            mo.Dispose();
                             break;
                         }
+                        mo.Dispose();
                     }
                 }
             }

@@ -21,6 +21,7 @@ namespace GroupVPNService
             }
             catch (Exception e)
             {
+                Console.Error.WriteLine(e.Message);
             }
         }
 
@@ -77,9 +78,11 @@ namespace GroupVPNService
             }
             catch (Exception e)
             {
-
+                // A recognised switch that fails, such as /i without administrator rights, is
+                // reported, and Main does not go on to run as a service.
+                Console.Error.WriteLine(e.Message);
+                return true;
             }
-            // An exception also yields false, so Main then tries to run as a service.
             return false;
         }
 

@@ -73,13 +73,18 @@ namespace GroupVPN.Tests
         }
 
         [Fact]
-        public void HelpIsHandledAndAnUnknownSwitchFallsThroughToTheService()
+        public void HelpAndAFailedInstallAreHandledAndAnUnknownSwitchFallsThroughToTheService()
         {
             var output = new StringWriter();
+            var errors = new StringWriter();
             Console.SetOut(output);
+            Console.SetError(errors);
 
             Assert.True(GroupVPNService.Program.ServiceInstall("--HELP"));
             Assert.Contains("usage: GroupVPNService.exe /i", output.ToString());
+            // Mono has no service installer, so /i fails here as it does without administrator rights.
+            Assert.True(GroupVPNService.Program.ServiceInstall("/i"));
+            Assert.NotEqual("", errors.ToString());
             Assert.False(GroupVPNService.Program.ServiceInstall("/start"));
         }
 
