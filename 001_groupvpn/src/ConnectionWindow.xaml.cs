@@ -482,17 +482,17 @@ namespace groupvpn
                         this.StopConnection();
                         return;
                     }
+                    if (_tokenSource != null)
+                    {
+                        SBCommon.SystemLog.WriteLine("ThrowIfCancellationRequested");
+                        _tokenSource.Token.ThrowIfCancellationRequested();
+                    }
                     // The attempt is recorded as successful before the RAS status check below. A
                     // RAS connection that is not actually up still updates ISLASTSUCCESS and
                     // LASTACCESSVPN.
                     UserDataHolder.Data.ISLASTSUCCESS = 1;
                     UserDataHolder.Data.LASTACCESSVPN = _CURRENT_VPNSTRATEGY;
 
-                    if (_tokenSource != null)
-                    {
-                        SBCommon.SystemLog.WriteLine("ThrowIfCancellationRequested");
-                        _tokenSource.Token.ThrowIfCancellationRequested();
-                    }
                     // This check applies only to RAS strategies (values above 0). A
                     // GetRASConnStatus result other than 1 is treated as not connected, and the
                     // connection is stopped.

@@ -176,8 +176,7 @@ namespace groupvpn
                     try
                     {
                         // A non-success status throws here, as does a failed request. The catch
-                        // only logs it and shows no message, but the controls are still
-                        // re-enabled.
+                        // logs it and tells the user, and the controls are still re-enabled.
                         postTask.Result.EnsureSuccessStatusCode();
 
                         string result = postTask.Result.Content.ReadAsStringAsync().Result;
@@ -211,9 +210,14 @@ namespace groupvpn
                     catch (Exception ex)
                     {
                         SBCommon.SystemLog.WriteLine(ex);
+                        this.Dispatcher.BeginInvoke(new Action(() =>
+                        {
+                            MessageBox.Show(this, "認証サーバーと通信できませんでした。", Properties.Resources.MSG_TITLE, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                        }));
                     }
                     finally
                     {
+                        client.Dispose();
                         this.Dispatcher.BeginInvoke(new Action(() =>
                         {
                             this.loginbutton.IsEnabled = true;
