@@ -58,7 +58,7 @@ namespace groupvpn
 
                 StaRASEvent();
 
-                (this as Window).Dispatcher.BeginInvoke((Action)(() =>
+                this.Dispatcher.BeginInvoke((Action)(() =>
                 {
                     // The button is enabled again so that a second click while connecting, in
                     // state 1, triggers the disconnect path.
@@ -97,7 +97,7 @@ namespace groupvpn
 
             if (UserDataHolder.Data.AUTOSTART == 1)
             {
-                (this as Window).Dispatcher.BeginInvoke((Action)(() =>
+                this.Dispatcher.BeginInvoke((Action)(() =>
                 {
                     // Posted through the Dispatcher so the click is raised after initialization
                     // has finished. This uses the same path as a user click.
@@ -116,7 +116,7 @@ namespace groupvpn
                 Thread.Sleep(1000);
                 if (UpdateUri.IsNeedUpdate)
                 {
-                    (this as Window).Dispatcher.BeginInvoke((Action)(() =>
+                    this.Dispatcher.BeginInvoke((Action)(() =>
                     {
                         MainGrid.RowDefinitions[2].Height = new System.Windows.GridLength(30);
                         updateLinkText.Text = "v" + UpdateUri.version.ToString(3) + "にアップデートしてください";
@@ -126,7 +126,7 @@ namespace groupvpn
                 // The message is assumed to be non-null after LoadData.
                 if (UpdateUri.message.Length > 0)
                 {
-                    (this as Window).Dispatcher.BeginInvoke((Action)(() =>
+                    this.Dispatcher.BeginInvoke((Action)(() =>
                     {
                         messageText.Text = "お知らせ:" + UpdateUri.message;
                         this.Height += 50;
@@ -239,14 +239,14 @@ namespace groupvpn
 
         private void ChangeIPAddr(string ipaddr)
         {
-            (this as Window).Dispatcher.BeginInvoke((Action)(() =>
+            this.Dispatcher.BeginInvoke((Action)(() =>
             {
                 IPAddrText.Text = ipaddr;
             }));
         }
         private void UpdateTime(string time)
         {
-            (this as Window).Dispatcher.BeginInvoke((Action)(() =>
+            this.Dispatcher.BeginInvoke((Action)(() =>
             {
                 TimeText.Text = time;
             }));
@@ -317,7 +317,7 @@ namespace groupvpn
 
             if (vpnstrategy > 0)
             {
-                NCMgr.StartConnection(UserDataHolder.Data.SSHOST, UserDataHolder.Data.RADUSER, Util.pwddec(UserDataHolder.Data.RADPASS), (int)vpnstrategy, _hRASConnectEvent, _hRASCloseEvent);
+                NCMgr.StartConnection(UserDataHolder.Data.SSHOST, UserDataHolder.Data.RADUSER, Util.pwddec(UserDataHolder.Data.RADPASS), vpnstrategy, _hRASConnectEvent, _hRASCloseEvent);
             }
             else if (vpnstrategy == (-1))
             {
@@ -648,7 +648,7 @@ namespace groupvpn
                     }
                     if (errcode > 0)
                     {
-                        (this as Window).Dispatcher.BeginInvoke((Action)(() =>
+                        this.Dispatcher.BeginInvoke((Action)(() =>
                         {
                             MessageBox.Show("VPN接続に失敗しました。プロトコルを変更して再接続してください。", "グループ専用VPN", MessageBoxButton.OK, MessageBoxImage.Information);
                         }));
@@ -664,7 +664,7 @@ namespace groupvpn
                     string errmsg = sb.ToString();
                     if (errmsg.Length>0)
                     {
-                        (this as Window).Dispatcher.BeginInvoke((Action)(() =>
+                        this.Dispatcher.BeginInvoke((Action)(() =>
                         {
                             // The detailed OpenVPN message is replaced by the generic text. Only
                             // the fact that the message was non-empty decides whether the dialog
@@ -703,7 +703,7 @@ namespace groupvpn
         }
         public void TerminateWindow()
         {
-            (this as Window).Dispatcher.BeginInvoke((Action)(() =>
+            this.Dispatcher.BeginInvoke((Action)(() =>
             {
                 // 切断
                 closelbl_MouseDown(null, null);
