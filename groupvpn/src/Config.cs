@@ -11,13 +11,5 @@ namespace groupvpn
         {
             get { return AppDomain.CurrentDomain.BaseDirectory; }
         }
-
-        /// <summary>
-        /// No browser is set, so links open with the system's default one.
-        /// </summary>
-        public static string BrowserPath
-        {
-            get { return ""; }
-        }
     }
 }

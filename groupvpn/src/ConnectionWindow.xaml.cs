@@ -72,7 +72,6 @@ namespace groupvpn
                 {
                     _VPNSTRATEGIES_INDEX = 0;
                 }
-                int lastsucccess = UserDataHolder.Data.ISLASTSUCCESS;
                 this.StartConnection(_CURRENT_VPNSTRATEGY);
             });
         }
@@ -108,7 +107,6 @@ namespace groupvpn
             // The update row starts collapsed. It is given its 30 px height, and the window grows
             // by the same amount, only when an update is found.
             MainGrid.RowDefinitions[2].Height = new System.Windows.GridLength(0);
-            this.Height += 0;
 
             System.Threading.Tasks.Task.Factory.StartNew(() =>
             {

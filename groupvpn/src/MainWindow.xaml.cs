@@ -82,8 +82,6 @@ namespace groupvpn
             this._placeHolderTextPasswd = "　パスワード";
             this.setPlaceholderPasswd(RADPASSBOX);
 
-            var BrowserPath = Config.BrowserPath;
-
             // Deletes the RAS entry named groupvpn each time this window loads.
             Rasapi32Utils.RasDeleteEntry(null, "groupvpn");
         }
