@@ -203,7 +203,7 @@ namespace groupvpn
                         SettingsPanel.IsEnabled = true;
                         connectionText.Text = "未接続";
                         connectionBar.Background = new SolidColorBrush(Color.FromArgb(255, 187, 187, 187));
-                        App.NotifyIcon.changeicon(0);
+                        App.NotifyIcon.changeicon(TaskTrayIcon.TaskAppIcon.DEFAULT);
                         UserDataHolder.IsConnection = false;
                         break;
                     case 1:
@@ -225,7 +225,7 @@ namespace groupvpn
                         SettingsPanel.IsEnabled = false;
                         connectionText.Text = "接続中";
                         connectionBar.Background = new SolidColorBrush(Color.FromArgb(255, 118, 197, 0));
-                        App.NotifyIcon.changeicon(1);
+                        App.NotifyIcon.changeicon(TaskTrayIcon.TaskAppIcon.CONNECTED);
                         UserDataHolder.IsConnection = true;
                         break;
                 }

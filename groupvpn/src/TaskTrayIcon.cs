@@ -23,12 +23,7 @@ namespace groupvpn
 
         public void changeicon(TaskAppIcon icon)
         {
-            changeicon((int)icon);
-        }
-
-        public void changeicon(int icon)
-        {
-            _notifyIcon.Icon = (icon == (int)TaskAppIcon.CONNECTED) ? Properties.Resources.icon_green : Properties.Resources.icon_normal;
+            _notifyIcon.Icon = (icon == TaskAppIcon.CONNECTED) ? Properties.Resources.icon_green : Properties.Resources.icon_normal;
         }
 
         public void Dispose()
