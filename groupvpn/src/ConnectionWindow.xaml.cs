@@ -749,7 +749,7 @@ namespace groupvpn
             this._connectionButtonImg = (System.Windows.Controls.Image)sender;
         }
 
-        private void Hyperlink_RequestNavigate(object sender, System.Windows.Navigation.RequestNavigateEventArgs e)
+        private void Hyperlink_RequestNavigate_Update(object sender, System.Windows.Navigation.RequestNavigateEventArgs e)
         {
             if (MessageBox.Show("グループ専用VPNのアップデートがあります。\r\nダウンロードURLを表示しますか？",
                "グループ専用VPN",
@@ -760,7 +760,7 @@ namespace groupvpn
             }
         }
 
-        private void Hyperlink_RequestNavigate_1(object sender, System.Windows.Navigation.RequestNavigateEventArgs e)
+        private void Hyperlink_RequestNavigate_Message(object sender, System.Windows.Navigation.RequestNavigateEventArgs e)
         {
             var psi = new ProcessStartInfo
             {

@@ -280,7 +280,7 @@ namespace groupvpn
 
         }
 
-        private void MenuItem_Click(object sender, RoutedEventArgs e) //設定
+        private void MenuItem_Click_Settings(object sender, RoutedEventArgs e) //設定
         {
             // Modal with this window as owner, so the sign-in window is blocked until settings
             // close.
@@ -394,7 +394,7 @@ namespace groupvpn
             }
         }
 
-        private void MenuItem_Click_1(object sender, RoutedEventArgs e)//終了
+        private void MenuItem_Click_Close(object sender, RoutedEventArgs e)//終了
         {
             this.Close();
         }
@@ -514,7 +514,7 @@ namespace groupvpn
                 SBCommon.SystemLog.WriteLine(ex);
             }
         }
-        private void MenuItem_Click_2(object sender, RoutedEventArgs e)
+        private void MenuItem_Click_Version(object sender, RoutedEventArgs e)
         {
             //アプリケーションについて
             VersionWindow vw = new VersionWindow();
@@ -522,7 +522,7 @@ namespace groupvpn
             vw.ShowDialog();
         }
 
-        private void Hyperlink_RequestNavigate_1(object sender, RequestNavigateEventArgs e)
+        private void Hyperlink_RequestNavigate_Update(object sender, RequestNavigateEventArgs e)
         {
             try
             {
