@@ -188,7 +188,7 @@ namespace groupvpn
             this.Dispatcher.Invoke(() =>
             {
                 _statConnect = status;
-                BitmapImage uri = new BitmapImage();
+                BitmapImage image = new BitmapImage();
 
                 switch (status)
                 {
@@ -197,9 +197,9 @@ namespace groupvpn
                         {
                             _textUpdateTokenSource.Cancel();
                         }
-                        uri.BeginInit();
-                        uri.UriSource = new Uri("pack://application:,,,/ico/connect/connect_button_gray.png");
-                        uri.EndInit();
+                        image.BeginInit();
+                        image.UriSource = new Uri("pack://application:,,,/ico/connect/connect_button_gray.png");
+                        image.EndInit();
                         SettingsPanel.IsEnabled = true;
                         connectionText.Text = "未接続";
                         connectionBar.Background = new SolidColorBrush(Color.FromArgb(255, 187, 187, 187));
@@ -207,9 +207,9 @@ namespace groupvpn
                         UserDataHolder.IsConnection = false;
                         break;
                     case 1:
-                        uri.BeginInit();
-                        uri.UriSource = new Uri("pack://application:,,,/ico/connect/connect_button_orange.png");
-                        uri.EndInit();
+                        image.BeginInit();
+                        image.UriSource = new Uri("pack://application:,,,/ico/connect/connect_button_orange.png");
+                        image.EndInit();
                         SettingsPanel.IsEnabled = false;
                         connectionBar.Background = new SolidColorBrush(Color.FromArgb(255, 255, 155, 0));
                         connectionText.Text = "接続中";
@@ -219,9 +219,9 @@ namespace groupvpn
                         {
                             _textUpdateTokenSource.Cancel();
                         }
-                        uri.BeginInit();
-                        uri.UriSource = new Uri("pack://application:,,,/ico/connect/connect_button_green.png");
-                        uri.EndInit();
+                        image.BeginInit();
+                        image.UriSource = new Uri("pack://application:,,,/ico/connect/connect_button_green.png");
+                        image.EndInit();
                         SettingsPanel.IsEnabled = false;
                         connectionText.Text = "接続中";
                         connectionBar.Background = new SolidColorBrush(Color.FromArgb(255, 118, 197, 0));
@@ -231,7 +231,7 @@ namespace groupvpn
                 }
                 // The template image must have run connectionButton_Initialized before this line;
                 // otherwise the field is null.
-                this._connectionButtonImg.Source = uri;
+                this._connectionButtonImg.Source = image;
             });
         }
 
@@ -738,9 +738,9 @@ namespace groupvpn
 
         private void MenuItem_Click_Version(object sender, RoutedEventArgs e)
         {
-            VersionWindow sw = new VersionWindow();
-            sw.Owner = this;
-            sw.ShowDialog();
+            VersionWindow vw = new VersionWindow();
+            vw.Owner = this;
+            vw.ShowDialog();
 
         }
 

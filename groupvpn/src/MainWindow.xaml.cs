@@ -26,10 +26,10 @@ namespace groupvpn
         bool _InMove = false;
 
         /// <summary>
-        /// Hover color for the settings button. MouseLeave restores _defaultMb, which has the same
-        /// color as the header background in XAML.
+        /// Hover color for the settings button. MouseLeave restores _defaultBrush, which has the
+        /// same color as the header background in XAML.
         /// </summary>
-        private Brush forcousbrs = new SolidColorBrush(Color.FromArgb(255, 16, 71, 133));
+        private Brush _hoverBrush = new SolidColorBrush(Color.FromArgb(255, 16, 71, 133));
 
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace groupvpn
             this.RADPASSBOX.Password = "";
         }
 
-        private Brush _defaultMb
+        private Brush _defaultBrush
             = new SolidColorBrush(Color.FromArgb(255, 19, 86, 163));
 
         public MainWindow()
@@ -155,7 +155,7 @@ namespace groupvpn
                 UserDataHolder.Data.RADUSER = RADUSERBOX.Text;
                 UserDataHolder.Data.RADPASS = Util.pwdenc(RADPASSBOX.Password);
 
-                var tmpForm = new MultipartFormDataContent
+                var form = new MultipartFormDataContent
                 {
                     { new StringContent(RADUSERBOX.Text), "id" },
                     { new StringContent(RADPASSBOX.Password), "password" }
@@ -169,7 +169,7 @@ namespace groupvpn
                 );
 
                 var client = new System.Net.Http.HttpClient(new HttpClientHandler { Credentials = cache });
-                client.PostAsync(new Uri(Constants.AuthHostURL), tmpForm).ContinueWith(postTask =>
+                client.PostAsync(new Uri(Constants.AuthHostURL), form).ContinueWith(postTask =>
                 {
                     try
                     {
@@ -284,9 +284,9 @@ namespace groupvpn
         {
             // Modal with this window as owner, so the sign-in window is blocked until settings
             // close.
-            var tmp = new SettingsWindow();
-            tmp.Owner = this;
-            tmp.ShowDialog();
+            var sw = new SettingsWindow();
+            sw.Owner = this;
+            sw.ShowDialog();
         }
 
         private void HeaderPanel_MouseDown(object sender, MouseButtonEventArgs e)
@@ -360,12 +360,12 @@ namespace groupvpn
 
         private void SettingsPanel_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            this.SettingsPanel.Background = this.forcousbrs;
+            this.SettingsPanel.Background = this._hoverBrush;
         }
 
         private void SettingsPanel_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            this.SettingsPanel.Background = this._defaultMb;
+            this.SettingsPanel.Background = this._defaultBrush;
         }
 
         /// <summary>
