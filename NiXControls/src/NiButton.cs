@@ -54,8 +54,8 @@ namespace NiXControls
             this.HorizontalContentAlignment = System.Windows.HorizontalAlignment.Center;
             this.VerticalContentAlignment = System.Windows.VerticalAlignment.Center;
 
-            this.MouseEnter += new System.Windows.Input.MouseEventHandler(_TextBlock_MouseEnter);
-            this.MouseLeave += new System.Windows.Input.MouseEventHandler(_TextBlock_MouseLeave);
+            this.MouseEnter += new System.Windows.Input.MouseEventHandler(NiButton_MouseEnter);
+            this.MouseLeave += new System.Windows.Input.MouseEventHandler(NiButton_MouseLeave);
 
             this.PreviewMouseDown += new System.Windows.Input.MouseButtonEventHandler(NiButton_PreviewMouseDown);
             this.PreviewMouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(NiButton_PreviewMouseLeftButtonUp);
@@ -94,12 +94,12 @@ namespace NiXControls
         /// <summary>
         /// Leaving returns to the default brush, even if the button was still pressed.
         /// </summary>
-        private void _TextBlock_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
+        private void NiButton_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
         {
             this.Background = _DefaultBackgroundBrush;
         }
 
-        private void _TextBlock_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
+        private void NiButton_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
             this.Background = _MouseEnterBackgroundBrush;
         }
