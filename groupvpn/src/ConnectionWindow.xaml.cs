@@ -56,7 +56,7 @@ namespace groupvpn
             {
                 ChangeConnButtonImg(1);
 
-                StaRASEvent();
+                StartRASEvent();
 
                 this.Dispatcher.BeginInvoke((Action)(() =>
                 {
@@ -78,8 +78,8 @@ namespace groupvpn
 
 
         /// <summary>
-        /// These handles are replaced by StaRASEvent before every connection attempt. The initial
-        /// unnamed events exist only so the fields are not zero beforehand.
+        /// These handles are replaced by StartRASEvent before every connection attempt. The
+        /// initial unnamed events exist only so the fields are not zero beforehand.
         /// </summary>
         private IntPtr _hRASConnectEvent = Win32API.CreateEvent(IntPtr.Zero, false, false, null);
         private IntPtr _hRASCloseEvent = Win32API.CreateEvent(IntPtr.Zero, false, false, null);
@@ -405,9 +405,9 @@ namespace groupvpn
         }
 
 
-        private void StaRASEvent()
+        private void StartRASEvent()
         {
-            Console.WriteLine("StaRASEvent");
+            Console.WriteLine("StartRASEvent");
             if (_hRASConnectEvent != IntPtr.Zero)
             {           
                 Win32API.CloseHandle(_hRASConnectEvent);
