@@ -725,15 +725,7 @@ namespace groupvpn
         private void MenuItem_Click_Close(object sender, RoutedEventArgs e)
         {
             // アプリケーションを終了する
-            Application.Current.MainWindow.Close();
-            if (Application.Current.MainWindow == null)
-            {
-                this.StopConnection();
-                if (this._timer != null)
-                {
-                    this._timer.Change(Timeout.Infinite, Timeout.Infinite);
-                }
-            }
+            closelbl_MouseDown(null, null);
         }
 
         private void MenuItem_Click_Version(object sender, RoutedEventArgs e)
